@@ -234,9 +234,9 @@ namespace InterpretingControl
                     }
                     else
                     {
-                        // Arguments are passed in the order language id, name, question, filling
+                        // Arguments are passed in the order name, language id, question, filling
                         // {0}, {1} and {2}.
-                        button.Tooltip = String.Format(this.GetResourcePhrase("NameAndLanguage", "{0} in {1}, qid {2}"), state.langugageId, this.GetUserName(state.user), state.question);
+                        button.Tooltip = String.Format(this.GetResourcePhrase("NameAndLanguage", "{0} in {1}, qid {2}"), this.GetUserName(state.user), state.langugageId, state.question);
                     }
 
                 }
@@ -1286,7 +1286,7 @@ namespace InterpretingControl
 
                 // The "none" fallback and the numeric language id are not localized, only the
                 // prefix is.
-                Label_Audio.Text = this.GetResourcePhrase("AUDIO", "AUDIO: ") + ": " + (state == null ? "none" : state.langugageId.ToString("D"));
+                Label_Audio.Text = this.GetResourcePhrase("AUDIO", "AUDIO: ") + (state == null ? "none" : state.langugageId.ToString("D"));
 
                 Label_Name.Text = (state == null ? GetResourcePhrase("SetDefault", "nobody") : GetUserName(state.user)) + (state != null && state.question != null && !state.question.Equals(string.Empty) ? ",  " + state.question : string.Empty);
 
