@@ -221,8 +221,8 @@ namespace InterpretingControl.Tests
                 c.Press("Button_Recall1");
                 Classroom.Pump(1300);
                 c.Release("Button_Recall1");
-                Control preset = c.Control<Control>("Button_Recall1");
-                Assert.Equal("Anna in 1, qid q1", ((ButtonControl.Button)preset).Tooltip);
+                ButtonControl.Button preset = c.Control<ButtonControl.Button>("Button_Recall1");
+                Assert.Equal("Anna in 1, qid q1", preset.Tooltip);
 
                 c.Click("Button_Recall2");
                 Classroom.Pump(1300);
@@ -238,7 +238,7 @@ namespace InterpretingControl.Tests
 
                 c.View.SetCommand(CommandType.Disable);
                 c.View.SetCommand(CommandType.Enable);
-                Assert.Equal(Repeat, ((ButtonControl.Button)preset).Tooltip);
+                Assert.Equal(Repeat, preset.Tooltip);
                 c.Click("Button_InterpreterPrev");
                 c.Click("Button_Recall1");
                 Assert.Equal("AUDIO: none", c.Text("Label_Audio"));
