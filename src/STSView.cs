@@ -193,11 +193,10 @@ namespace InterpretingControl
         #endregion "Localization Methods"
 
         /// <summary>
-        /// Deletes our private session before disposing and skips finalization.
+        /// Disposes, which deletes our private session, and skips finalization.
         /// </summary>
         public void Dispose()
         {
-            DeleteAudioSession();
             Dispose(true);
             System.GC.SuppressFinalize(this);
         }
@@ -558,7 +557,7 @@ namespace InterpretingControl
                 }
                 else
                 {
-                    role = Role.None;
+                    role = other != null ? other.role : Role.None;
                     langid = 0;
                 }
                 this.ChangeRoleAndLanguage(user, langid, role);
@@ -637,9 +636,9 @@ namespace InterpretingControl
                 }
                 else
                 {
-                    langid = 0;
+                    langid = other != null ? other.langugageId : 0;
                 }
-                this.ChangeRoleAndLanguage(user, langid, (Role)value.Value);
+                this.ChangeRoleAndLanguage(user, langid, op == StateOperation.Add ? (Role)value.Value : Role.None);
             }
             catch (Exception)
             {
@@ -675,16 +674,10 @@ namespace InterpretingControl
                 }
                 else // changed user
                 {
-                    // Zero language and Role.None mean "unchanged" here, not "cleared". A partial
-                    // update keeps the other field from the earlier event.
-                    if (language != 0)
-                    {
-                        other.langugageId = language;
-                    }
-                    if (role != Role.None)
-                    {
-                        other.role = role;
-                    }
+                    // Zero language and Role.None mean "cleared". The callers hand on the field
+                    // that did not change from the earlier event.
+                    other.langugageId = language;
+                    other.role = role;
 
                     if (other.sessionId == null)
                     {
@@ -1855,9 +1848,13 @@ namespace InterpretingControl
             else if (this._myRole == Role.Delegate)
             {
 
-                // A delegate toggles the response-session mic instead. This needs
-                // _responseSession, so the delegate must already have joined it.
-                if (e.Event == ButtonToggleControl.EventTypeButton.OnButtonClickToggleDowm)
+                // A delegate toggles the response-session mic instead. Before the response session
+                // is known there is no mic to open, and the toggle goes back Off.
+                if (_responseSession == null)
+                {
+                    Button_Record.State = ButtonToggleControl.ToggleButton.ToggleState.Off;
+                }
+                else if (e.Event == ButtonToggleControl.EventTypeButton.OnButtonClickToggleDowm)
                 {
                     this.SetSessionAudioProperties(_responseSession.SessionId, CMCCommon.CMCCommonDefs.CMC_AUDIO_MIC_MUTE, true);
 
@@ -2000,6 +1997,10 @@ namespace InterpretingControl
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                DeleteAudioSession();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -175,6 +175,19 @@ namespace InterpretingControl.Tests
                 Assert.Equal("nobody", c.Text("Label_Name"));
                 c.Click("Button_InterpreterPrev");
                 Assert.Equal("AUDIO: none", c.Text("Label_Audio"));
+
+                c.Interpreter(c.Ben, 3);
+                c.Click("Button_InterpreterPrev");
+                c.Stm.RemoveProperty(c.Room, c.Ben, "STS.Language");
+                Assert.Equal("AUDIO: none", c.Text("Label_Audio"));
+                c.Set(c.Ben, "STS.Language", 3);
+                c.Click("Button_InterpreterPrev");
+                Assert.Equal("AUDIO: 3", c.Text("Label_Audio"));
+                c.Stm.RemoveProperty(c.Room, c.Ben, "STS.Role");
+                Assert.Equal("AUDIO: none", c.Text("Label_Audio"));
+                c.Set(c.Ben, "STS.Role", Role.Interpreter);
+                c.Click("Button_InterpreterPrev");
+                Assert.Equal("AUDIO: 3", c.Text("Label_Audio"));
             }
         }
 
@@ -298,10 +311,12 @@ namespace InterpretingControl.Tests
         {
             using (Classroom c = new Classroom(Role.Delegate))
             {
+                ToggleButton record = c.Control<ToggleButton>("Button_Record");
+                c.Click("Button_Record");
+                Assert.Equal(ToggleButton.ToggleState.Off, record.State);
                 c.Set(c.Me, "STS.InterpreterSession", "response");
                 ISession response = c.Session("response");
                 Func<object> mic = () => c.Stm.SessionAudioProperties[Stream(response, c.Me)][Mic];
-                ToggleButton record = c.Control<ToggleButton>("Button_Record");
 
                 c.Set(c.Me, "Translate.Audible", true);
                 Assert.Equal(ToggleButton.ToggleState.Off, record.State);
@@ -381,6 +396,9 @@ namespace InterpretingControl.Tests
                 c.View.Dispose();
                 Assert.Empty(c.Room.Sessions);
             }
+            Classroom closed = new Classroom(Role.Interpreter);
+            closed.Dispose();
+            Assert.Empty(closed.Room.Sessions);
         }
     }
 }
