@@ -30,7 +30,7 @@ namespace InterpretingControl
         {
             public IUser user = null;
             public Role role = Role.None;
-            public int langugageId = 0;
+            public int languageId = 0;
             public string question = null;
             public string sessionId = null;
 
@@ -38,7 +38,7 @@ namespace InterpretingControl
             {
                 user = null;
                 role = Role.None; // User hasn't taken any role
-                langugageId = 0; // default
+                languageId = 0; // default
                 sessionId = null;
             }
 
@@ -46,7 +46,7 @@ namespace InterpretingControl
             {
                 this.user = user;
                 this.role = role;
-                this.langugageId = language;
+                this.languageId = language;
                 this.question = question;
             }
         }
@@ -235,7 +235,7 @@ namespace InterpretingControl
                     {
                         // Arguments are passed in the order name, language id, question, filling
                         // {0}, {1} and {2}.
-                        button.Tooltip = String.Format(this.GetResourcePhrase("NameAndLanguage", "{0} in {1}, qid {2}"), this.GetUserName(state.user), state.langugageId, state.question);
+                        button.Tooltip = String.Format(this.GetResourcePhrase("NameAndLanguage", "{0} in {1}, qid {2}"), this.GetUserName(state.user), state.languageId, state.question);
                     }
 
                 }
@@ -366,7 +366,7 @@ namespace InterpretingControl
                         {
                             // The language is zeroed before removal, so any recall slot still
                             // holding this state fails IsPlayable.
-                            state.langugageId = 0;
+                            state.languageId = 0;
                             _queue.Remove(state);
 
                             // A departing user who was playing is replaced by no interpreter, so
@@ -485,7 +485,7 @@ namespace InterpretingControl
             {
                 // Matches the first state with this language id. With two interpreters on one
                 // language, only the earlier one is found.
-                if (stsstatelist[i].langugageId == id)
+                if (stsstatelist[i].languageId == id)
                 {
                     return stsstatelist[i];
                 }
@@ -631,12 +631,12 @@ namespace InterpretingControl
                 {
                     if (other != null)
                     {
-                        langid = other.langugageId;
+                        langid = other.languageId;
                     }
                 }
                 else
                 {
-                    langid = other != null ? other.langugageId : 0;
+                    langid = other != null ? other.languageId : 0;
                 }
                 this.ChangeRoleAndLanguage(user, langid, op == StateOperation.Add ? (Role)value.Value : Role.None);
             }
@@ -676,7 +676,7 @@ namespace InterpretingControl
                 {
                     // Zero language and Role.None mean "cleared". The callers hand on the field
                     // that did not change from the earlier event.
-                    other.langugageId = language;
+                    other.languageId = language;
                     other.role = role;
 
                     if (other.sessionId == null)
@@ -687,7 +687,7 @@ namespace InterpretingControl
 
                 // We have a new person that's not de-activated.  Do we want to switch?
 
-                if (other.langugageId != 0 && other.role == Role.Interpreter)
+                if (other.languageId != 0 && other.role == Role.Interpreter)
                 {
                     // An update to the playing interpreter replays it, so a new language or
                     // session takes effect at once. Other interpreters are never switched to
@@ -702,7 +702,7 @@ namespace InterpretingControl
 
                     // An entry is dropped from the queue only once both language and role are
                     // cleared. A half-cleared user stays listed but cannot be played.
-                    if (other.langugageId == 0 && other.role == Role.None)
+                    if (other.languageId == 0 && other.role == Role.None)
                     {
                         _queue.Remove(other);
                     }
@@ -711,7 +711,7 @@ namespace InterpretingControl
                     {
                         // If the playing user lost its interpreter role or its language, playback
                         // falls back to nothing.
-                        if (other.langugageId == 0 || other.role != Role.Interpreter)
+                        if (other.languageId == 0 || other.role != Role.Interpreter)
                         {
                             other = null;
                         }
@@ -1279,7 +1279,7 @@ namespace InterpretingControl
 
                 // The "none" fallback and the numeric language id are not localized, only the
                 // prefix is.
-                Label_Audio.Text = this.GetResourcePhrase("AUDIO", "AUDIO: ") + (state == null ? "none" : state.langugageId.ToString("D"));
+                Label_Audio.Text = this.GetResourcePhrase("AUDIO", "AUDIO: ") + (state == null ? "none" : state.languageId.ToString("D"));
 
                 Label_Name.Text = (state == null ? GetResourcePhrase("SetDefault", "nobody") : GetUserName(state.user)) + (state != null && state.question != null && !state.question.Equals(string.Empty) ? ",  " + state.question : string.Empty);
 
@@ -1625,7 +1625,7 @@ namespace InterpretingControl
                 this.PlaySTSState(null);
                 foreach (STSState state in _queue)
                 {
-                    this.ChangeRoleAndLanguage(state.user, state.langugageId, state.role);
+                    this.ChangeRoleAndLanguage(state.user, state.languageId, state.role);
                 }
                 UpdateDisplay();
             }
@@ -1705,7 +1705,7 @@ namespace InterpretingControl
         {
             // A state plays only if it has an interpreter role, a non-zero language and a known
             // session id. Both arrow handlers and PlaySTSState rely on this same test.
-            return state != null && state.role == Role.Interpreter && state.langugageId != 0 && state.sessionId != null;
+            return state != null && state.role == Role.Interpreter && state.languageId != 0 && state.sessionId != null;
         }
 
         #endregion
@@ -1719,7 +1719,7 @@ namespace InterpretingControl
             int current = 0;
             if (_playing != null)
             {
-                current = _playing.langugageId;
+                current = _playing.languageId;
             }
             for (int i = 0; i < _queue.Count; i++)
             {
@@ -1729,7 +1729,7 @@ namespace InterpretingControl
                     // the current id. With the current id at 3 and queue ids 2, 5 and 7, the
                     // distances are -1, 2 and 4, so id 5 is chosen. When nothing is playing, the
                     // current id counts as 0, so the lowest positive id wins.
-                    int distance = _queue[i].langugageId - current;
+                    int distance = _queue[i].languageId - current;
                     // A distance of zero is skipped so the state already playing is never picked
                     // again. When no id is higher, found stays false and playback is left as it
                     // is.
@@ -1762,7 +1762,7 @@ namespace InterpretingControl
                     // Walks the other way. The distance is the current id minus the candidate id,
                     // so the nearest lower id wins. With id 5 playing and queue ids 2, 3 and 7,
                     // the distances are 3, 2 and -2, and id 3 is chosen.
-                    int distance = _playing.langugageId - _queue[i].langugageId;
+                    int distance = _playing.languageId - _queue[i].languageId;
                     if (distance != 0 && distance >= 0 && distance < bestDistance)
                     {
                         bestDistance = distance;
