@@ -59,7 +59,7 @@ namespace InterpretingControl
         private MainState _activityState;
         private IClassRoom _classRoom;
         private ISession _responseSession;
-        private string _mySessionId;
+        private string _responseSessionId;
         private Role _myRole;
         private int _myLanguage;
 
@@ -406,9 +406,9 @@ namespace InterpretingControl
         }
 
 
-        ISession GetMyAudioSession()
+        ISession GetResponseSession()
         {
-            return this.GetAudioSession(_mySessionId);
+            return this.GetAudioSession(_responseSessionId);
         }
 
         ISession GetAudioSession(string sessionId)
@@ -455,14 +455,14 @@ namespace InterpretingControl
 
                 // The remaining work concerns the response session and is skipped until
                 // STS.InterpreterSession has given us its id.
-                if (_mySessionId == null || _mySessionId == string.Empty)
+                if (_responseSessionId == null || _responseSessionId == string.Empty)
                 {
                     return;
                 }
 
                 // The response session may be announced before or after STS.InterpreterSession
                 // arrives, so both this handler and that property handler try to join it.
-                if (session.SessionId.Equals(_mySessionId) && op == StateOperation.Add)
+                if (session.SessionId.Equals(_responseSessionId) && op == StateOperation.Add)
                 {
                     _responseSession = session;
 
@@ -852,8 +852,8 @@ namespace InterpretingControl
 
                 if (op == StateOperation.Add)
                 {
-                    _mySessionId = (string)value.Value;
-                    _responseSession = GetMyAudioSession();
+                    _responseSessionId = (string)value.Value;
+                    _responseSession = GetResponseSession();
                     if (_responseSession == null)
                     {
                         return;
@@ -866,7 +866,7 @@ namespace InterpretingControl
                 }
                 else
                 {
-                    _mySessionId = null;
+                    _responseSessionId = null;
                 }
             }
             catch (Exception)
