@@ -63,7 +63,7 @@ namespace InterpretingControl
         private Role _myRole;
         private int _myLanguage;
 
-        private System.Windows.Forms.Timer _reconnectTimer;
+        private System.Windows.Forms.Timer _presetHoldTimer;
 
         private bool _mute;
 
@@ -107,11 +107,11 @@ namespace InterpretingControl
             _myLanguage = 0;
             _mute = false;
             _audioActive = false;
-            _reconnectTimer = new System.Windows.Forms.Timer();
-            // One-shot hold timer for the preset buttons, not a reconnect.
-            _reconnectTimer.Tick += OnEventSmackDown;
-            _reconnectTimer.Interval = 1000;
-            _twoClicked = false;
+            _presetHoldTimer = new System.Windows.Forms.Timer();
+            // One-shot hold timer for the preset buttons.
+            _presetHoldTimer.Tick += OnPresetHoldTimerTick;
+            _presetHoldTimer.Interval = 1000;
+            _presetPressed = false;
             _mySession = null;
 
             // A per-instance random number names this panel's private audio session. Two panels in
@@ -1878,16 +1878,16 @@ namespace InterpretingControl
 
         }
 
-        private bool _twoClicked;
+        private bool _presetPressed;
         /// <summary>
         /// Runs one second after the first click on a preset. A preset still held down then stores
         /// the current interpreter in that slot, so a press of one second or more saves the preset.
         /// </summary>
-        void OnEventSmackDown(object sender, System.EventArgs e)
+        void OnPresetHoldTimerTick(object sender, System.EventArgs e)
         {
             // The timer is one-shot and re-armed only by the next press.
-            _reconnectTimer.Stop();
-            _twoClicked = false;
+            _presetHoldTimer.Stop();
+            _presetPressed = false;
             if (Button_Recall1.State == ButtonControl.EventTypeButton.OnMouseClicked)
             {
                 // Slot index matches the button number. Slot 0 belongs to the default button and
@@ -1906,7 +1906,7 @@ namespace InterpretingControl
                 UpdateRecallButtons(Button_Recall3, true, 3, _playing);
             }
         }
-        void OnEventSmackUp(object sender, ButtonControl.MyEventArgs args)
+        void OnEventPreset0(object sender, ButtonControl.MyEventArgs args)
         {
             if (args.Event == ButtonControl.EventTypeButton.OnMouseUp)
             {
@@ -1921,7 +1921,7 @@ namespace InterpretingControl
 
         }
 
-        void OnEventSmackDown1(object sender, ButtonControl.MyEventArgs args)
+        void OnEventPreset1(object sender, ButtonControl.MyEventArgs args)
         {
             if (args.Event == ButtonControl.EventTypeButton.OnMouseUp)
             {
@@ -1932,7 +1932,7 @@ namespace InterpretingControl
             }
         }
 
-        void OnEventSmackDown2(object sender, ButtonControl.MyEventArgs args)
+        void OnEventPreset2(object sender, ButtonControl.MyEventArgs args)
         {
             if (args.Event == ButtonControl.EventTypeButton.OnMouseUp)
             {
@@ -1942,7 +1942,7 @@ namespace InterpretingControl
                 }
             }
         }
-        void OnEventSmackDown3(object sender, ButtonControl.MyEventArgs args)
+        void OnEventPreset3(object sender, ButtonControl.MyEventArgs args)
         {
             if (args.Event == ButtonControl.EventTypeButton.OnMouseUp)
             {
@@ -1974,19 +1974,19 @@ namespace InterpretingControl
         {
             if (args.Event == ButtonControl.EventTypeButton.OnMouseClicked)
             {
-                if (!_twoClicked)
+                if (!_presetPressed)
                 {
                     // Only the first click in a press starts the timer. Losing focus cancels it,
                     // so a short tap never stores.
-                    _twoClicked = true;
-                    _reconnectTimer.Stop();
-                    _reconnectTimer.Start();
+                    _presetPressed = true;
+                    _presetHoldTimer.Stop();
+                    _presetHoldTimer.Start();
                 }
             }
             else if (args.Event == ButtonControl.EventTypeButton.OnLossOfFous)
             {
-                _twoClicked = false;
-                _reconnectTimer.Stop();
+                _presetPressed = false;
+                _presetHoldTimer.Stop();
             }
         }
 
@@ -2183,7 +2183,7 @@ namespace InterpretingControl
             this.Button_Recall3.TabIndex = 5;
             this.Button_Recall3.Tooltip = this.GetResourcePhrase("SetRepeat", "Click to repeat the last 30-60 seconds");
             this.Button_Recall3.Visible = false;
-            this.Button_Recall3.EventButton += new ButtonControl.MyEventHandler(this.OnEventSmackDown3);
+            this.Button_Recall3.EventButton += new ButtonControl.MyEventHandler(this.OnEventPreset3);
             this.Button_Recall3.EventMouse += new ButtonControl.MyMouseEventHandler(this.OnEventMouse3);
             // 
             // Button_Recall2
@@ -2202,7 +2202,7 @@ namespace InterpretingControl
             this.Button_Recall2.TabIndex = 4;
             this.Button_Recall2.Tooltip = this.GetResourcePhrase("SetRepeat", "Click to repeat the last 30-60 seconds");
             this.Button_Recall2.Visible = false;
-            this.Button_Recall2.EventButton += new ButtonControl.MyEventHandler(this.OnEventSmackDown2);
+            this.Button_Recall2.EventButton += new ButtonControl.MyEventHandler(this.OnEventPreset2);
             this.Button_Recall2.EventMouse += new ButtonControl.MyMouseEventHandler(this.OnEventMouse2);
             // 
             // Button_Recall1
@@ -2221,7 +2221,7 @@ namespace InterpretingControl
             this.Button_Recall1.TabIndex = 3;
             this.Button_Recall1.Tooltip = this.GetResourcePhrase("SetRepeat", "Click to repeat the last 30-60 seconds");
             this.Button_Recall1.Visible = false;
-            this.Button_Recall1.EventButton += new ButtonControl.MyEventHandler(this.OnEventSmackDown1);
+            this.Button_Recall1.EventButton += new ButtonControl.MyEventHandler(this.OnEventPreset1);
             this.Button_Recall1.EventMouse += new ButtonControl.MyMouseEventHandler(this.OnEventMouse1);
             // 
             // Button_RecallInterpreter
@@ -2240,7 +2240,7 @@ namespace InterpretingControl
             this.Button_RecallInterpreter.TabIndex = 2;
             this.Button_RecallInterpreter.Tooltip = this.GetResourcePhrase("SetDefault", "nobody");
             this.Button_RecallInterpreter.Visible = false;
-            this.Button_RecallInterpreter.EventButton += new ButtonControl.MyEventHandler(this.OnEventSmackUp);
+            this.Button_RecallInterpreter.EventButton += new ButtonControl.MyEventHandler(this.OnEventPreset0);
             this.Button_RecallInterpreter.EventMouse += new ButtonControl.MyMouseEventHandler(this.OnEventMouse0);
             // 
             // Button_Recall
