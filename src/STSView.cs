@@ -1775,17 +1775,17 @@ namespace InterpretingControl
             this.PlaySTSState(previous);
         }
 
-        void HandleClickName(object sender, System.EventArgs args)
+        void HandleNameChanged(object sender, System.EventArgs args)
         {
             this.SetProperty("STS.Name", TextBox_Name.Text);
         }
 
-        void HandleClickQuestion(object sender, System.EventArgs args)
+        void HandleQuestionChanged(object sender, System.EventArgs args)
         {
             this.SetProperty("STS.Question", TextBox_Question.Text);
         }
 
-        void OnOnButtonForListen(object sender, ButtonControl.MyMouseEventArgs e)
+        void OnListenButton(object sender, ButtonControl.MyMouseEventArgs e)
         {
             // The Listen button works only for an interpreter whose record toggle is On. Pressing
             // it opens the private mic and releasing it closes it again.
@@ -1815,7 +1815,7 @@ namespace InterpretingControl
 
             }
         }
-        void OnOnButton(object sender, ButtonToggleControl.MyEventArgs e)
+        void OnRecordButton(object sender, ButtonToggleControl.MyEventArgs e)
         {
             if (this._myRole == Role.Interpreter)
             {
@@ -2090,7 +2090,7 @@ namespace InterpretingControl
             this.TextBox_Question.Size = new System.Drawing.Size(158, 31);
             this.TextBox_Question.TabIndex = 11;
             this.TextBox_Question.Tag = "Question";
-            this.TextBox_Question.TextChanged += new System.EventHandler(this.HandleClickQuestion);
+            this.TextBox_Question.TextChanged += new System.EventHandler(this.HandleQuestionChanged);
             // 
             // TextBox_Name
             // 
@@ -2098,7 +2098,7 @@ namespace InterpretingControl
             this.TextBox_Name.Name = "TextBox_Name";
             this.TextBox_Name.Size = new System.Drawing.Size(200, 31);
             this.TextBox_Name.TabIndex = 13;
-            this.TextBox_Name.TextChanged += new System.EventHandler(this.HandleClickName);
+            this.TextBox_Name.TextChanged += new System.EventHandler(this.HandleNameChanged);
             // 
             // Label_Name_Title
             // 
@@ -2150,7 +2150,7 @@ namespace InterpretingControl
             this.Button_Listen.TabIndex = 14;
             this.Button_Listen.Tooltip = "";
             this.Button_Listen.Visible = false;
-            this.Button_Listen.EventMouse += new ButtonControl.MyMouseEventHandler(this.OnOnButtonForListen);
+            this.Button_Listen.EventMouse += new ButtonControl.MyMouseEventHandler(this.OnListenButton);
             // 
             // Button_Record
             // 
@@ -2165,7 +2165,7 @@ namespace InterpretingControl
             this.Button_Record.Status = ButtonToggleControl.ToggleButtonStatusType.NORMAL;
             this.Button_Record.TabIndex = 7;
             this.Button_Record.Visible = false;
-            this.Button_Record.EventButton += new ButtonToggleControl.MyEventHandler(this.OnOnButton);
+            this.Button_Record.EventButton += new ButtonToggleControl.MyEventHandler(this.OnRecordButton);
             // 
             // Button_Recall3
             // 
