@@ -218,10 +218,10 @@ namespace InterpretingControl
                 if (on)
                 {
                     SetImages(
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_On_" + id.ToString() + ".png")),
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Disabled_" + id.ToString() + ".png")),
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Selected_" + id.ToString() + ".png")),
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Highlight_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_On_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Disabled_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Selected_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Highlight_" + id.ToString() + ".png")),
                         button,
                         null
                         );
@@ -242,10 +242,10 @@ namespace InterpretingControl
                 else
                 {
                     SetImages(
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Highlight_" + id.ToString() + ".png")),
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Disabled_" + id.ToString() + ".png")),
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Selected_" + id.ToString() + ".png")),
-                        (Image)new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Highlight_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Highlight_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Disabled_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Selected_" + id.ToString() + ".png")),
+                        new Bitmap(GetImageResource("InterpretingControl.media.Button_Repeat_Highlight_" + id.ToString() + ".png")),
                         button,
                         null
                         );
@@ -479,7 +479,7 @@ namespace InterpretingControl
             }
         }
 
-        STSView.STSState FindTheUser(List<STSState> stsstatelist, int id)
+        STSState FindTheUser(List<STSState> stsstatelist, int id)
         {
             for (int i = 0; i < stsstatelist.Count; ++i)
             {
@@ -493,7 +493,7 @@ namespace InterpretingControl
             return null;
         }
 
-        STSView.STSState FindTheUser(List<STSState> stsstatelist, IUser user)
+        STSState FindTheUser(List<STSState> stsstatelist, IUser user)
         {
             for (int i = 0; i < stsstatelist.Count; ++i)
             {
@@ -542,7 +542,7 @@ namespace InterpretingControl
                 // I got otherUser's state change;
                 // update our list of other users
 
-                STSView.STSState other = FindTheUser(_queue, user);
+                STSState other = FindTheUser(_queue, user);
 
                 Role role = Role.None;
                 int langid = 0;
@@ -625,7 +625,7 @@ namespace InterpretingControl
 
                 }
 
-                STSView.STSState other = FindTheUser(_queue, user);
+                STSState other = FindTheUser(_queue, user);
                 int langid = 0;
                 if (op == StateOperation.Add)
                 {
@@ -885,7 +885,7 @@ namespace InterpretingControl
                 {
                     return;
                 }
-                STSView.STSState other = FindTheUser(_queue, user);
+                STSState other = FindTheUser(_queue, user);
                 if (other == null)
                 {
                     return;
@@ -910,7 +910,7 @@ namespace InterpretingControl
                 {
                     return;
                 }
-                STSView.STSState other = this.FindTheUser(_queue, user);
+                STSState other = this.FindTheUser(_queue, user);
 
                 if (other == null)
                 {
@@ -1666,7 +1666,7 @@ namespace InterpretingControl
             // Enabling twice replays the queue twice.
             MainState oldState = _activityState;
             _activityState = state;
-            bool changed = !(oldState == _activityState);
+            bool changed = oldState != _activityState;
             switch (_activityState)
             {
                 case MainState.Enabled:
