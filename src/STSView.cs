@@ -546,19 +546,13 @@ namespace InterpretingControl
 
                 Role role = Role.None;
                 int langid = 0;
+                if (other != null)
+                {
+                    role = other.role;
+                }
                 if (op == StateOperation.Add)
                 {
-                    if (other != null)
-                    {
-                        role = other.role;
-                    }
-
                     langid = (int)value.Value;
-                }
-                else
-                {
-                    role = other != null ? other.role : Role.None;
-                    langid = 0;
                 }
                 this.ChangeRoleAndLanguage(user, langid, role);
             }
@@ -627,16 +621,9 @@ namespace InterpretingControl
 
                 STSState other = FindTheUser(_queue, user);
                 int langid = 0;
-                if (op == StateOperation.Add)
+                if (other != null)
                 {
-                    if (other != null)
-                    {
-                        langid = other.languageId;
-                    }
-                }
-                else
-                {
-                    langid = other != null ? other.languageId : 0;
+                    langid = other.languageId;
                 }
                 this.ChangeRoleAndLanguage(user, langid, op == StateOperation.Add ? (Role)value.Value : Role.None);
             }
